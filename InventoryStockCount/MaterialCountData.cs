@@ -1,0 +1,7 @@
+namespace InventoryStockCount
+{
+    public class MaterialCountData
+    {
+        public Material[] StockCountData;
+    }
+}

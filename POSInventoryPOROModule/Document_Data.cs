@@ -1,0 +1,6 @@
+namespace POSInventoryPOROModule
+{
+    public class Document_Data
+    {
+    }
+}
