@@ -63,7 +63,7 @@ public class Inventory_DataXML_CountStockConfigXML : System.Web.UI.Page, IRequir
             langId = Convert.ToInt32(Request.Params.Get("langId")); 
         }
        catch
-        { }
+        { throw; }
 
         if (Request.Params["action"] != null) { action = Request.Params["action"]; }
         if (Request.Params["cft"] != null) { ctf = Request.Params["ctf"]; }
@@ -273,8 +273,8 @@ public class Inventory_DataXML_CountStockConfigXML : System.Web.UI.Page, IRequir
                     isConfig = 0;
                 }
 
-                sbGridData.Append("{\"id\":\"" + (i + 1) + "\", \"materialgroupcode\": \"" + materialGroupList[i].MaterialGroupCode + "\",");
-                sbGridData.Append("\"materialgroupname\":\"" + materialGroupList[i].MaterialGroupName + "\",");
+                sbGridData.Append("{\"id\":\"" + (i + 1) + "\", \"materialgroupcode\": \"" + HttpUtility.JavaScriptStringEncode(materialGroupList[i].MaterialGroupCode) + "\",");
+                sbGridData.Append("\"materialgroupname\":\"" + HttpUtility.JavaScriptStringEncode(materialGroupList[i].MaterialGroupName) + "\",");
                 sbGridData.Append("\"configtext\":\"" + isConfigText + "\",\"materialgroupid\":\"" + materialGroupList[i].MaterialGroupID + "\",");
                 sbGridData.Append("\"config\":\"" + isConfig + "\"}");
 
