@@ -122,8 +122,7 @@ public class Inventory_DataXML_CountStockConfigXML : System.Web.UI.Page, IRequir
     protected void SaveStockCountConfig()
     {
         string saveParam = Request.Params["saveParam"];
-        object var = JavaScriptConvert.DeserializeObject(saveParam, typeof(InventoryStockCount.MaterialCountData));
-        InventoryStockCount.MaterialCountData matListArray = (InventoryStockCount.MaterialCountData)var;
+        InventoryStockCount.MaterialCountData matListArray = (InventoryStockCount.MaterialCountData)JavaScriptConvert.DeserializeObject(saveParam, typeof(InventoryStockCount.MaterialCountData));
 
         List<InventoryStockCount.Material> materialConfigList = new List<InventoryStockCount.Material>();
         for (int i = 0; i < matListArray.StockCountData.Length; i++)
@@ -153,8 +152,7 @@ public class Inventory_DataXML_CountStockConfigXML : System.Web.UI.Page, IRequir
         StringBuilder sb = new StringBuilder();
 
         string saveParam = Request.Params["saveParam"];
-        object var = JavaScriptConvert.DeserializeObject(saveParam, typeof(InventoryStockCount.MaterialCountData));
-        InventoryStockCount.MaterialCountData matListArray = (InventoryStockCount.MaterialCountData)var;
+        InventoryStockCount.MaterialCountData matListArray = (InventoryStockCount.MaterialCountData)JavaScriptConvert.DeserializeObject(saveParam, typeof(InventoryStockCount.MaterialCountData));
 
         List<InventoryStockCount.Material> materialGroupList = new List<InventoryStockCount.Material>();
         for (int i = 0; i < matListArray.StockCountData.Length; i++)
