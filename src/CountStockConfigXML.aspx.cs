@@ -301,7 +301,7 @@ public class Inventory_DataXML_CountStockConfigXML : System.Web.UI.Page, IRequir
         posInv.ListInventoryName(staffRole, 24, ref inventoryList, ref resultText);
        
         JSONUtil.JSONArray arrList = new JSONUtil.JSONArray();
-        arrList.JsonArrName = "invList"; ;
+        arrList.JsonArrName = "invList";
 
         if (inventoryList.Count > 0)
         {
@@ -350,7 +350,7 @@ public class Inventory_DataXML_CountStockConfigXML : System.Web.UI.Page, IRequir
         }
 
         JSONUtil.JSONArray arrList = new JSONUtil.JSONArray();
-        arrList.JsonArrName = "countingTypeList"; ;
+        arrList.JsonArrName = "countingTypeList";
         for (int i = 0; i < list.Count; i++)
         {
             Dictionary<string, string> dic = new Dictionary<string, string>();
